@@ -55,30 +55,36 @@ namespace IISAutoDeployment
             switch (command)
             {
                 case AllCommands.IisCommands.Start:
+                case AllCommands.IisCommands.StartRemoteSite:
                     AppPoolCommand(applicationPool, AllCommands.IisCommands.Start);
                     AppPoolCommand(applicationPool, AllCommands.IisCommands.Recycle);
                     currentSite.Start();
                     break;
                 case AllCommands.IisCommands.Stop:
+                case AllCommands.IisCommands.StopRemoteSite:
                     currentSite.Stop();
                     AppPoolCommand(applicationPool, AllCommands.IisCommands.Stop);
                     break;
                 case AllCommands.IisCommands.Backup:
+                case AllCommands.IisCommands.BackupRemoteSite:
                     if (backuplocation == null) return false;
                     var backup = backuplocation.StartsWith("\\\\") ? backuplocation : backuplocation.Replace(backuplocation.Substring(0, 3), "\\\\" + remoteNode + "\\" + backuplocation.Substring(0, 1) + "$\\");
                     BackupSite(sitePhysicalPath, new DirectoryInfo(string.IsNullOrEmpty(remoteNode) ? backuplocation : backup));
                     break;
                 case AllCommands.IisCommands.Deploy:
+                case AllCommands.IisCommands.DeployRemoteSite:
                     if (!_tempDir.GetDirectories().Any()) return false;
                     DeploySite(sitePhysicalPath);
                     break;
                 case AllCommands.IisCommands.Dependencies:
+                case AllCommands.IisCommands.DependenciesRemoteSite:
 
                     return _dependencies.CopyBlbFiles(sitePhysicalPath);
                 case AllCommands.IisCommands.Browse:
                     BrowseToSite(currentSite.Bindings[0].Host);
                     break;
                 case AllCommands.IisCommands.Skip:
+                case AllCommands.IisCommands.None:
                     return true;
             }
             CommitChanges();
@@ -163,7 +169,7 @@ namespace IISAutoDeployment
                             {
                                 line = reader.ReadLine();
                                 lineNo++;
-                                if (!line.Contains("</connectionStrings>"))
+                                if (line.Contains("</connectionStrings>"))
                                 {
                                     break;
                                 }
@@ -175,7 +181,7 @@ namespace IISAutoDeployment
                                         continue;
                                     if (line.Contains("db03") || line.Contains("DB03"))
                                     {
-                                        break;
+                                        continue;
                                     }
                                     throw new Exception("Does not contain correct connectionString line: " + lineNo);
                                 }
@@ -250,7 +256,13 @@ namespace IISAutoDeployment
                 Browse,
                 Diff,
                 Dependencies,
-                Skip
+                Skip,
+                None,
+                StopRemoteSite,
+                StartRemoteSite,
+                BackupRemoteSite,
+                DeployRemoteSite,
+                DependenciesRemoteSite
             }
         }
 
