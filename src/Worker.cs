@@ -163,7 +163,7 @@ namespace IISAutoDeployment
                     {
                         string line = reader.ReadLine();
                         lineNo++;
-                        if (line.Contains("connectionStrings"))
+                        if (line.Contains("connectionStrings") && !line.Contains("/>") && !line.Contains("</connectionStrings>"))
                         {
                             while (true)
                             {

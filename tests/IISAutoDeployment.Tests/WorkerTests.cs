@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Xunit;
 
 namespace IISAutoDeployment.Tests
@@ -66,6 +67,19 @@ namespace IISAutoDeployment.Tests
             var worker = new Worker();
 
             Assert.True(worker.SiteCommand("shop", Worker.AllCommands.IisCommands.None, null, null));
+        }
+
+        [Fact]
+        public void SanityCheckPassesAnExternalAppWhoseConnectionStringsElementClosesOnItsLine()
+        {
+            var worker = new Worker();
+            var tempDir = (DirectoryInfo)typeof(Worker).GetField("_tempDir", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(worker);
+            var application = tempDir.CreateSubdirectory("ProdExternalShop");
+            File.WriteAllText(Path.Combine(application.FullName, "web.config"),
+                "<configuration>\n  <connectionStrings configSource=\"connectionStrings.config\" />\n</configuration>\n");
+
+            worker.SanityCheck();
+            tempDir.Delete(true);
         }
 
         private void AddBlbFiles()
