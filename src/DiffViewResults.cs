@@ -8,14 +8,14 @@ namespace IISAutoDeployment
         public readonly DiffListTextFile FileA;
         public readonly DiffListTextFile FileB;
         public readonly double Time;
-        public readonly ArrayList ArrayList;
+        public readonly ArrayList DiffLines;
         public bool FirstTimeDeploy = false;
-        public DiffViewResults(DiffListTextFile fileA, DiffListTextFile fileB, double time,ArrayList arrayList )
+        public DiffViewResults(DiffListTextFile fileA, DiffListTextFile fileB, double time,ArrayList diffLines )
         {
             FileA = fileA;
             FileB = fileB;
             Time = time;
-            ArrayList = arrayList;
+            DiffLines = diffLines;
             if (FileA == null) FirstTimeDeploy = true;
         }
     }

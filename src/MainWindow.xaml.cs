@@ -21,16 +21,14 @@ namespace IISAutoDeployment
 		public MainWindow()
 		{
 			this.InitializeComponent();
-			global::System.Collections.Generic.List<global::Microsoft.Web.Administration.Site> sites = global::IISAutoDeployment.MainWindow.Worker.Sites;
-			global::System.Action<global::Microsoft.Web.Administration.Site> obj = delegate(global::Microsoft.Web.Administration.Site x)
+			global::IISAutoDeployment.MainWindow.Worker.Sites.ForEach(delegate(global::Microsoft.Web.Administration.Site x)
 			{
 				if (!x.Name.Contains("Maint"))
 				{
 					this.TargetSitesComboBox.Items.Add(x.Name);
 				}
-			};
-			sites.ForEach(obj);
-			this.MaintPageComboBox.Items.Add(global::System.Linq.Enumerable.FirstOrDefault<global::Microsoft.Web.Administration.Site>(global::IISAutoDeployment.MainWindow.Worker.Sites, (global::System.Func<global::Microsoft.Web.Administration.Site, bool>)((global::Microsoft.Web.Administration.Site x) => x.Name.Contains("Maint"))));
+			});
+			this.MaintPageComboBox.Items.Add(global::System.Linq.Enumerable.FirstOrDefault(global::IISAutoDeployment.MainWindow.Worker.Sites, x => x.Name.Contains("Maint")));
 			this.MaintPageComboBox.Items.Add("Staging/Internal/No Maintenance Page Needed");
 			this._backgroundWorker.WorkerReportsProgress = true;
 			this._backgroundWorker.WorkerSupportsCancellation = false;
@@ -64,8 +62,7 @@ namespace IISAutoDeployment
 
 		private void IsLoadBalancedSite_OnClick(object sender, global::System.Windows.RoutedEventArgs e)
 		{
-			bool flag = this._hasClicked && this.IsLoadBalancedSite.IsChecked == true;
-			if (!flag)
+			if (!this._hasClicked || this.IsLoadBalancedSite.IsChecked != true)
 			{
 				if (!this._nodeInput.IsEnabled && this._hasClicked)
 				{
@@ -101,24 +98,22 @@ namespace IISAutoDeployment
 
 		private void DeployButton_OnClick(object sender, global::System.Windows.RoutedEventArgs e)
 		{
-			bool flag = global::System.Windows.MessageBox.Show("DISCLAIMER: You confirm that a database backup has been taken for the selected sites targeted in this deployment", "Mandatory Check", global::System.Windows.MessageBoxButton.YesNo, global::System.Windows.MessageBoxImage.Exclamation, global::System.Windows.MessageBoxResult.Yes) == global::System.Windows.MessageBoxResult.No;
-			if (flag)
+			if (global::System.Windows.MessageBox.Show("DISCLAIMER: You confirm that a database backup has been taken for the selected sites targeted in this deployment", "Mandatory Check", global::System.Windows.MessageBoxButton.YesNo, global::System.Windows.MessageBoxImage.Exclamation, global::System.Windows.MessageBoxResult.Yes) == global::System.Windows.MessageBoxResult.No)
 			{
 				global::System.Windows.MessageBox.Show("Cannot proceed unless backup has been taken and confirmed", "Help", global::System.Windows.MessageBoxButton.OK, global::System.Windows.MessageBoxImage.Asterisk);
 			}
 			else
 			{
-				string text = this.TargetSitesComboBox.Text;
-				string text2 = this.MaintPageComboBox.Text;
-				string text3 = this.DeployPackageFileNameTextBlock.Text;
-				string text4 = this.BackupFileNameTextBlock.Text;
+				string site = this.TargetSitesComboBox.Text;
+				string maintPage = this.MaintPageComboBox.Text;
+				string deploymentPackage = this.DeployPackageFileNameTextBlock.Text;
+				string backupFolder = this.BackupFileNameTextBlock.Text;
 				bool isInternal = this.IsInternalSite.IsChecked == true;
 				bool isLoadBalanced = this.IsLoadBalancedSite.IsChecked == true;
 				bool diff = this.RunDiff.IsChecked == true;
 				bool sanity = this.RunSanityCheck.IsChecked == true;
-				bool dependendies = this.CopyDependencies.IsChecked == true;
-				bool flag2 = string.IsNullOrEmpty(text) || string.IsNullOrEmpty(text2) || string.IsNullOrEmpty(text3) || string.IsNullOrEmpty(text4);
-				if (flag2)
+				bool dependencies = this.CopyDependencies.IsChecked == true;
+				if (string.IsNullOrEmpty(site) || string.IsNullOrEmpty(maintPage) || string.IsNullOrEmpty(deploymentPackage) || string.IsNullOrEmpty(backupFolder))
 				{
 					global::System.Windows.MessageBox.Show("Please make sure all required items are selected");
 				}
@@ -126,39 +121,36 @@ namespace IISAutoDeployment
 				{
 					if (!diff)
 					{
-						bool flag3 = global::System.Windows.MessageBox.Show("DISCLAIMER: By skipping the web.config analyzer you confirm that web.config for the selected site is correct", "Mandatory Check", global::System.Windows.MessageBoxButton.OKCancel, global::System.Windows.MessageBoxImage.Exclamation, global::System.Windows.MessageBoxResult.Cancel) == global::System.Windows.MessageBoxResult.Cancel;
-						if (flag3)
+						if (global::System.Windows.MessageBox.Show("DISCLAIMER: By skipping the web.config analyzer you confirm that web.config for the selected site is correct", "Mandatory Check", global::System.Windows.MessageBoxButton.OKCancel, global::System.Windows.MessageBoxImage.Exclamation, global::System.Windows.MessageBoxResult.Cancel) == global::System.Windows.MessageBoxResult.Cancel)
 						{
 							return;
 						}
 					}
-					bool hasRan = this._hasRan;
-					if (hasRan)
+					if (this._hasRan)
 					{
 						this.DeployProgressBar.Value = 0.0;
 						this.DeployProgressBar.Background = this._saveBackground;
 						this._hasRan = false;
 					}
-					bool isBusy = this._backgroundWorker.IsBusy;
-					if (!isBusy)
+					if (!this._backgroundWorker.IsBusy)
 					{
 						this._backgroundWorker.RunWorkerAsync(new global::IISAutoDeployment.WorkerInfo(new global::System.Collections.Generic.Dictionary<string, string>
 						{
 							{
 								"site",
-								text
+								site
 							},
 							{
 								"maintPage",
-								text2
+								maintPage
 							},
 							{
 								"deploymentPackage",
-								text3
+								deploymentPackage
 							},
 							{
 								"backupFolder",
-								text4
+								backupFolder
 							},
 							{
 								"isInternal",
@@ -186,7 +178,7 @@ namespace IISAutoDeployment
 							},
 							{
 								"copyDependencies",
-								dependendies.ToString()
+								dependencies.ToString()
 							}
 						}, base.Dispatcher));
 					}
@@ -197,70 +189,61 @@ namespace IISAutoDeployment
 		private static void bw_DoWork(object sender, global::System.ComponentModel.DoWorkEventArgs e)
 		{
 			global::IISAutoDeployment.Worker worker = new global::IISAutoDeployment.Worker();
-			bool flag = true;
+			bool singleNode = true;
 			global::System.ComponentModel.BackgroundWorker backgroundWorker = sender as global::System.ComponentModel.BackgroundWorker;
-			bool flag2 = backgroundWorker == null;
-			if (!flag2)
+			if (backgroundWorker != null)
 			{
 				global::IISAutoDeployment.WorkerInfo workerInfo = e.Argument as global::IISAutoDeployment.WorkerInfo;
-				bool flag3 = workerInfo == null;
-				if (!flag3)
+				if (workerInfo != null)
 				{
 					global::System.Collections.Generic.Dictionary<string, string> args = workerInfo.Args;
-					bool flag4 = args == null;
-					if (!flag4)
+					if (args != null)
 					{
-						string s = args["site"];
-						string text = args["maintPage"];
-						string s2 = args["deploymentPackage"];
-						string s3 = args["backupFolder"];
-						string s4 = args["isInternal"];
-						string s5 = args["isLoadBalanced"];
-						string s6 = args["secondaryNode"];
-						string s7 = args["altRemoteBackupLocation"];
-						string s8 = args["runDiff"];
-						string s9 = args["runSanityCheck"];
-						string s10 = args["copyDependencies"];
-						bool flag5 = s5.Contains("True");
-						if (flag5)
+						string site = args["site"];
+						string maintPage = args["maintPage"];
+						string deploymentPackage = args["deploymentPackage"];
+						string backupFolder = args["backupFolder"];
+						string isInternal = args["isInternal"];
+						string isLoadBalanced = args["isLoadBalanced"];
+						string secondaryNode = args["secondaryNode"];
+						string altRemoteBackupLocation = args["altRemoteBackupLocation"];
+						string runDiff = args["runDiff"];
+						string runSanityCheck = args["runSanityCheck"];
+						string copyDependencies = args["copyDependencies"];
+						if (isLoadBalanced.Contains("True"))
 						{
-							worker.RemoteWorker(s6);
-							flag = false;
+							worker.RemoteWorker(secondaryNode);
+							singleNode = false;
 						}
 						backgroundWorker.ReportProgress(5);
 						global::System.Threading.Thread.Sleep(1000);
-						worker.SiteCommand(s, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Stop, null, null);
-						worker.SiteCommand(s, flag ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.StopRemoteSite, null, s6);
-						bool flag6 = !text.Contains("Staging/Internal/No Maintenance Page Needed");
-						if (flag6)
+						worker.SiteCommand(site, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Stop);
+						worker.SiteCommand(site, singleNode ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.StopRemoteSite, null, secondaryNode);
+						if (!maintPage.Contains("Staging/Internal/No Maintenance Page Needed"))
 						{
 							backgroundWorker.ReportProgress(10);
 							global::System.Threading.Thread.Sleep(1000);
-							worker.SiteCommand(text, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Start, null, null);
-							worker.SiteCommand(text, flag ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.StartRemoteSite, null, s6);
+							worker.SiteCommand(maintPage, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Start);
+							worker.SiteCommand(maintPage, singleNode ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.StartRemoteSite, null, secondaryNode);
 						}
 						backgroundWorker.ReportProgress(19);
-						worker.SiteCommand(s, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Backup, s3, null);
-						worker.SiteCommand(s, flag ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.BackupRemoteSite, string.IsNullOrEmpty(s7) ? s3 : s7, s6);
+						worker.SiteCommand(site, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Backup, backupFolder);
+						worker.SiteCommand(site, singleNode ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.BackupRemoteSite, string.IsNullOrEmpty(altRemoteBackupLocation) ? backupFolder : altRemoteBackupLocation, secondaryNode);
 						backgroundWorker.ReportProgress(50);
-						bool flag7 = !worker.Unzip(s2, s9);
-						if (flag7)
+						if (!worker.Unzip(deploymentPackage, runSanityCheck))
 						{
 							throw new global::System.Exception("Deployment package unzip Failed");
 						}
-						bool flag8 = s8.Contains("True");
-						if (flag8)
+						if (runDiff.Contains("True"))
 						{
 							backgroundWorker.ReportProgress(55);
 							global::System.Threading.Thread.Sleep(1000);
-							global::IISAutoDeployment.DiffViewResults textDiff = worker.TextDiff(s3);
-							bool flag9 = textDiff == null;
-							if (flag9)
+							global::IISAutoDeployment.DiffViewResults textDiff = worker.TextDiff(backupFolder);
+							if (textDiff == null)
 							{
 								throw new global::System.Exception("Text Diff Failed");
 							}
-							bool firstTimeDeploy = textDiff.FirstTimeDeploy;
-							if (firstTimeDeploy)
+							if (textDiff.FirstTimeDeploy)
 							{
 								global::System.Windows.MessageBox.Show("No diff possible since this is a first-time deployment", "Skipping Diff", global::System.Windows.MessageBoxButton.OK, global::System.Windows.MessageBoxImage.Asterisk);
 							}
@@ -268,51 +251,45 @@ namespace IISAutoDeployment
 							{
 								workerInfo.Dispatcher.Invoke(new global::System.Action(delegate
 								{
-									global::IISAutoDeployment.DiffResultsWindow diffResultsWindow = new global::IISAutoDeployment.DiffResultsWindow(textDiff.FileA, textDiff.FileB, textDiff.ArrayList, textDiff.Time);
+									global::IISAutoDeployment.DiffResultsWindow diffResultsWindow = new global::IISAutoDeployment.DiffResultsWindow(textDiff.FileA, textDiff.FileB, textDiff.DiffLines, textDiff.Time);
 									diffResultsWindow.ShowDialog();
 								}), new object[0]);
-								bool flag10 = global::System.Windows.MessageBox.Show("DISCLAIMER: You confirm that the web.config is correct for the selected sites targeted in this deployment", "Mandatory Check", global::System.Windows.MessageBoxButton.YesNo, global::System.Windows.MessageBoxImage.Exclamation, global::System.Windows.MessageBoxResult.Yes) == global::System.Windows.MessageBoxResult.No;
-								if (flag10)
+								if (global::System.Windows.MessageBox.Show("DISCLAIMER: You confirm that the web.config is correct for the selected sites targeted in this deployment", "Mandatory Check", global::System.Windows.MessageBoxButton.YesNo, global::System.Windows.MessageBoxImage.Exclamation, global::System.Windows.MessageBoxResult.Yes) == global::System.Windows.MessageBoxResult.No)
 								{
 									throw new global::System.Exception("Cancel");
 								}
 							}
 						}
 						backgroundWorker.ReportProgress(60);
-						worker.SiteCommand(s, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Deploy, null, null);
-						worker.SiteCommand(s, flag ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.DeployRemoteSite, null, s6);
-						bool flag11 = s10.Contains("True");
-						if (flag11)
+						worker.SiteCommand(site, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Deploy);
+						worker.SiteCommand(site, singleNode ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.DeployRemoteSite, null, secondaryNode);
+						if (copyDependencies.Contains("True"))
 						{
 							backgroundWorker.ReportProgress(75);
 							global::System.Threading.Thread.Sleep(1000);
-							bool flag12 = !worker.SiteCommand(s, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Dependencies, null, null);
-							if (flag12)
+							if (!worker.SiteCommand(site, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Dependencies))
 							{
 								global::System.Windows.MessageBox.Show("Could not copy BLB files. Check source directory and copy files manually", "Skipping Dependency Copy", global::System.Windows.MessageBoxButton.OK, global::System.Windows.MessageBoxImage.Asterisk);
 							}
-							bool flag13 = !worker.SiteCommand(s, flag ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.DependenciesRemoteSite, null, s6);
-							if (flag13)
+							if (!worker.SiteCommand(site, singleNode ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.DependenciesRemoteSite, null, secondaryNode))
 							{
 								global::System.Windows.MessageBox.Show("Could not copy BLB files on secondary Node. Check source directory and copy files manually", "Skipping Dependency Copy", global::System.Windows.MessageBoxButton.OK, global::System.Windows.MessageBoxImage.Asterisk);
 							}
 						}
 						backgroundWorker.ReportProgress(85);
 						global::System.Threading.Thread.Sleep(1000);
-						bool flag14 = !text.Contains("Staging/Internal/No Maintenance Page Needed");
-						if (flag14)
+						if (!maintPage.Contains("Staging/Internal/No Maintenance Page Needed"))
 						{
-							worker.SiteCommand(text, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Stop, null, null);
-							worker.SiteCommand(text, flag ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.StopRemoteSite, null, s6);
+							worker.SiteCommand(maintPage, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Stop);
+							worker.SiteCommand(maintPage, singleNode ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.StopRemoteSite, null, secondaryNode);
 							backgroundWorker.ReportProgress(90);
 						}
-						worker.SiteCommand(s, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Start, null, null);
-						worker.SiteCommand(s, flag ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.StartRemoteSite, null, s6);
+						worker.SiteCommand(site, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Start);
+						worker.SiteCommand(site, singleNode ? global::IISAutoDeployment.Worker.AllCommands.IisCommands.None : global::IISAutoDeployment.Worker.AllCommands.IisCommands.StartRemoteSite, null, secondaryNode);
 						backgroundWorker.ReportProgress(95);
-						bool flag15 = s4.Contains("False");
-						if (flag15)
+						if (isInternal.Contains("False"))
 						{
-							worker.SiteCommand(s, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Browse, null, null);
+							worker.SiteCommand(site, global::IISAutoDeployment.Worker.AllCommands.IisCommands.Browse);
 						}
 					}
 				}
@@ -321,8 +298,7 @@ namespace IISAutoDeployment
 
 		private void bw_ProgressChanged(object sender, global::System.ComponentModel.ProgressChangedEventArgs e)
 		{
-			int progressPercentage = e.ProgressPercentage;
-			switch (progressPercentage)
+			switch (e.ProgressPercentage)
 			{
 			case 0:
 				this.DeploymentStatusTextBlock.Text = "Deployment Stopped";
@@ -352,18 +328,16 @@ namespace IISAutoDeployment
 				this.DeploymentStatusTextBlock.Text = "Bring up site and recycle AppPool";
 				break;
 			}
-			this.DeployProgressBar.Value = (double)e.ProgressPercentage;
+			this.DeployProgressBar.Value = e.ProgressPercentage;
 		}
 
 		private void bw_RunWorkerCompleted(object sender, global::System.ComponentModel.RunWorkerCompletedEventArgs e)
 		{
 			this._saveBackground = this.DeployProgressBar.Background;
-			bool flag = e.Error != null;
-			if (flag)
+			if (e.Error != null)
 			{
 				this.DeployProgressBar.Background = new global::System.Windows.Media.SolidColorBrush(global::System.Windows.Media.Colors.Red);
-				bool flag2 = e.Error.Message.Contains("Cancel");
-				if (flag2)
+				if (e.Error.Message.Contains("Cancel"))
 				{
 					this.DeploymentStatusTextBlock.Text = "Canceled";
 				}

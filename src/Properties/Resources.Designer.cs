@@ -24,8 +24,7 @@ namespace IISAutoDeployment.Properties
 		{
 			get
 			{
-				bool flag = object.ReferenceEquals(global::IISAutoDeployment.Properties.Resources.resourceMan, null);
-				if (flag)
+				if (object.ReferenceEquals(global::IISAutoDeployment.Properties.Resources.resourceMan, null))
 				{
 					global::System.Resources.ResourceManager resourceManager = new global::System.Resources.ResourceManager("IISAutoDeployment.Properties.Resources", typeof(global::IISAutoDeployment.Properties.Resources).Assembly);
 					global::IISAutoDeployment.Properties.Resources.resourceMan = resourceManager;
