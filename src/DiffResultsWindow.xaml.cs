@@ -18,7 +18,7 @@ namespace IISAutoDeployment
             InitializeComponent();
             Title = "Results: " + seconds.ToString("#0.00") + " secs.";
             int n = 1;
-            int N = 0;
+            int changes = 0;
             foreach (DiffResultSpan diffResultSpan in diffLines)
             {
                 ListViewItem nLine, nLine2, oLine, oLine2;
@@ -75,7 +75,7 @@ namespace IISAutoDeployment
                                 BackupTextLineView.Items.Add(nLine2);
                                 DeployTextLineView.Items.Add(oLine2);
                                 n++;
-                                N++;
+                                changes++;
                             }
                         }
                         break;
@@ -108,7 +108,7 @@ namespace IISAutoDeployment
                                 BackupTextLineView.Items.Add(nLine2);
                                 DeployTextLineView.Items.Add(oLine2);
                                 n++;
-                                N++;
+                                changes++;
                             }
                         }
                         break;
@@ -142,13 +142,13 @@ namespace IISAutoDeployment
                                 BackupTextLineView.Items.Add(nLine2);
                                 DeployTextLineView.Items.Add(oLine2);
                                 n++;
-                                N++;
+                                changes++;
                             }
                         }
                         break;
                 }
             }
-            MessageBox.Show("There are " + N + " changes between the backup and deployment files",
+            MessageBox.Show("There are " + changes + " changes between the backup and deployment files",
                             "Summary of diff results", MessageBoxButton.OK,
                             MessageBoxImage.Asterisk);
         }
